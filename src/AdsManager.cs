@@ -313,7 +313,7 @@ public class AdsManager : MonoBehaviour
 	/// <summary>
 	/// delete also destroys the native banner, so the next RequestAndShowBanner builds a new one.
 	/// </summary>
-	public void HideBanner(bool delete)
+	public void HideBanner(bool delete = false)
 	{
 		if(bannerView != null)
 		{

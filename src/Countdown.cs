@@ -41,7 +41,7 @@ public class Countdown : MonoBehaviour {
             int minutes = Mathf.FloorToInt((totalSeconds - (hours * 3600)) / (float)(60f));
             int seconds = Mathf.FloorToInt(totalSeconds - (hours * 3600) - (minutes * 60));
 
-            if (hours > 1)
+            if (hours >= 1)
             {
                 displayTime = hours.ToString("0") + " h";
             }

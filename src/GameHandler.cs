@@ -358,6 +358,7 @@ public class GameHandler : MonoBehaviour
         public DateTime StartDate { get; set; }
         public DateTime EndDate { get; set; }
         public DateTime CreatedDate { get; set; }
+        public JSONObject JsonObj { get; set; }
     }
 
     private League currentLeague = new League { Active = false };
@@ -1657,6 +1658,7 @@ public class GameHandler : MonoBehaviour
         
         // Remove parenting
         javelin.parent = null;
+        followObjectScript.target = javelin;
 
         SetGravityOn();
 
@@ -1756,6 +1758,7 @@ public class GameHandler : MonoBehaviour
 
     private void EnableCollision()
     {
+        javelin.GetComponent<Collider>().enabled = true;
     }
 
     private float PosToLength(Vector3 pos)
@@ -3103,6 +3106,7 @@ public class GameHandler : MonoBehaviour
                         newLeague.StartDate = System.Convert.ToDateTime(dataObj.GetString("start_date")).ToLocalTime();
                         newLeague.EndDate = System.Convert.ToDateTime(dataObj.GetString("end_date")).ToLocalTime();
                         newLeague.CreatedDate = System.Convert.ToDateTime(dataObj.GetString("created_date")).ToLocalTime();
+                        newLeague.JsonObj = dataObj;
 
                         leagueList.Add(newLeague);
                     }
@@ -3151,6 +3155,9 @@ public class GameHandler : MonoBehaviour
                 newLeague.GetComponent<LeagueItem>().NameText.text = league.Name;
                 newLeague.GetComponent<LeagueItem>().PlayersText.text = string.Format(LeanLocalization.GetTranslationText("TextPlayers"), league.Players.ToString());
                 newLeague.GetComponent<LeagueItem>().EndDate = league.EndDate;
+                newLeague.GetComponent<LeagueItem>().Id = league.Id;
+                newLeague.GetComponent<LeagueItem>().JsonObj = league.JsonObj;
+                newLeague.GetComponent<Button>().onClick.AddListener(() => SelectLeague(newLeague));
 
                 if (league.Password != string.Empty)
                 {

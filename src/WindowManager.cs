@@ -122,6 +122,9 @@ public class WindowManager : MonoBehaviour {
         }
 
         foreach (var window in windows) {
+            if (window.activeInHierarchy) {
+                window.SetActive(false);
+            }
         }
 
 		AdsManager.instance.HideBanner (true);
