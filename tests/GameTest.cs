@@ -16,8 +16,12 @@ public abstract class GameTest : IDisposable
 	readonly string data = Path.Combine(Path.GetTempPath(), "javelin-test-" + Guid.NewGuid().ToString("N"));
 	WebApplication server;
 
+	/// <summary>What the game logged.</summary>
+	protected readonly StringWriter Log = new StringWriter();
+
 	protected GameTest()
 	{
+		Console.SetOut(Log);
 		Environment.SetEnvironmentVariable("JAVELIN_DATA", data);
 		Engine.Proxy = new WebProxy("http://127.0.0.1:9");
 		Engine.Reset();
@@ -43,8 +47,35 @@ public abstract class GameTest : IDisposable
 	{
 		if (online && server == null) StartServer();
 		Host.Start();
-		Frames(60);
+		Settle();
 		return GameHandler.instance;
+	}
+
+	/// <summary>A player who has been through the intro and took today's reward.</summary>
+	protected GameHandler StartReturning(Action set = null)
+	{
+		Prefs(() =>
+		{
+			PlayerPrefs.SetInt("IntroStep", 6);
+			PlayerPrefs.SetString("Daily", DateTime.Now.Date.Ticks.ToString());
+			PlayerPrefs.SetString("PlayerName", "Matti");
+			PlayerPrefs.SetString("Country", "Finland");
+			set?.Invoke();
+		});
+		return StartGame();
+	}
+
+	/// <summary>Runs some steps, charges and throws with Space, and waits for the javelin to land.</summary>
+	protected static void Throw(GameHandler gh, int steps = 6)
+	{
+		for (int i = 0; i < steps; i++)
+		{
+			if (i % 2 == 0) gh.RightStep(); else gh.LeftStep();
+			Host.Frame();
+		}
+		Engine.Press(KeyCode.Space);
+		Frames(2);
+		Assert.True(Until(() => gh.onGround), "the javelin never landed");
 	}
 
 	protected static void Frames(int count)
@@ -52,13 +83,23 @@ public abstract class GameTest : IDisposable
 		for (int i = 0; i < count; i++) Host.Frame();
 	}
 
+	/// <summary>Runs frames until no web request is pending, and a few more for what follows from the answers.</summary>
+	protected static void Settle()
+	{
+		Frames(2);
+		Until(() => Engine.PendingRequests == 0);
+		Frames(5);
+	}
+
+	/// <summary>Runs frames until the condition holds, for at most this many seconds of real time.</summary>
 	protected static bool Until(Func<bool> condition, float seconds = 10)
 	{
-		for (int i = 0; i < seconds * 50; i++)
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (clock.Elapsed.TotalSeconds < seconds)
 		{
 			if (condition()) return true;
 			Host.Frame();
-			Thread.Sleep(1);
+			if (Engine.PendingRequests > 0) Thread.Sleep(1);
 		}
 		return condition();
 	}

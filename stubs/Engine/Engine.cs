@@ -33,6 +33,11 @@ namespace UnityEngine.StandIn
 		static int? sceneToLoad;
 		static double fixedAccumulator;
 
+		internal static int pendingRequests;
+
+		/// <summary>Web requests that have not come back yet.</summary>
+		public static int PendingRequests => pendingRequests;
+
 		/// <summary>Where WWW sends its requests; null: the http_proxy setting.</summary>
 		public static IWebProxy Proxy;
 
@@ -122,7 +127,7 @@ namespace UnityEngine.StandIn
 			{
 				if (condition()) return true;
 				Step(0.02f);
-				if (coroutines.Any(c => !c.done && c.wait is WWW w && !w.isDone)) Thread.Sleep(2);
+				if (pendingRequests > 0) Thread.Sleep(2);
 			}
 			return condition();
 		}

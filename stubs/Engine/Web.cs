@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine.StandIn;
 
@@ -37,7 +38,8 @@ namespace UnityEngine
 				if (clientProxy != null) handler.Proxy = clientProxy;
 				client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(15) };
 			}
-			task = Fetch(client, url, form);
+			Interlocked.Increment(ref Engine.pendingRequests);
+			task = Fetch(client, url, form).ContinueWith(_ => Interlocked.Decrement(ref Engine.pendingRequests));
 		}
 
 		async Task Fetch(HttpClient http, string url, WWWForm form)
