@@ -66,7 +66,7 @@ public class NotificationManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows the next queued message, unless one is on screen; the rest follow it.
+	/// Shows the next queued message, unless one is on screen; the rest follow it while no window is open.
 	/// </summary>
 	public void ProcessNotifications(){
 		if (showing != null || queue.Count <= 0) {
@@ -87,7 +87,10 @@ public class NotificationManager : MonoBehaviour {
 
 		panel.SetActive (false);
 		showing = null;
-		ProcessNotifications ();
+
+		if (WindowManager.instance.windowStack.Count <= 0) {
+			ProcessNotifications ();
+		}
 	}
 
 	public void ShowAbilityMessage(string message){

@@ -107,6 +107,7 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		static int level = 2;
+		internal static void Reset() => level = 2;
 		public static string[] names { get; } = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		public static int GetQualityLevel() => level;
 		public static void SetQualityLevel(int index) => level = Math.Clamp(index, 0, names.Length - 1);

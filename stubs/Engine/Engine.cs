@@ -60,6 +60,8 @@ namespace UnityEngine.StandIn
 			scheduled.Clear(); everyFrame.Clear(); contacts.Clear(); down.Clear(); up.Clear(); pressed.Clear();
 			sceneToLoad = null; fixedAccumulator = 0;
 			Time.Reset();
+			QualitySettings.Reset();
+			Input.mousePosition = Vector3.zero;
 			Application.quitRequested = false;
 			PlayerPrefs.Reload();
 			EventSystems.EventSystem.current = null;
