@@ -35,6 +35,17 @@ public abstract class GameTest : IDisposable
 		Engine.Proxy = new WebProxy(server.Urls.First());
 	}
 
+	/// <summary>Posts to the stand-in server as another player's game would.</summary>
+	protected static string Post(string page, params (string, string)[] fields)
+	{
+		using var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { Proxy = Engine.Proxy });
+		var form = new System.Net.Http.FormUrlEncodedContent(fields.Select(f => new System.Collections.Generic.KeyValuePair<string, string>(f.Item1, f.Item2)));
+		return http.PostAsync("http://ixrovik.example/unity3d/javelin/api/" + page, form).Result.Content.ReadAsStringAsync().Result;
+	}
+
+	protected static void PostScore(string name, string length, string country, string device, string abilities = "", string league = "0") =>
+		Post("highscores.php", ("name", name), ("length", length), ("country", country), ("device_id", device), ("league_id", league), ("abilities", abilities));
+
 	/// <summary>Sets prefs before the game starts, as an earlier run would have left them.</summary>
 	protected static void Prefs(Action set)
 	{
