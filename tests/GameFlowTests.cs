@@ -144,12 +144,7 @@ public class GameFlowTests : GameTest
 	public void PowerComesFromWhereChargingBeganAndEnded()
 	{
 		GameHandler gh = StartReturning();
-		gh.RightStep();
-		gh.player.position = gh.powerMark.transform.position;
-		gh.Charge();
-		gh.player.position = gh.throwMark.transform.position;
-		gh.Throw();
-		gh.ActualThrow();
+		ThrowFromTheMarks(gh);
 		Assert.Equal(gh.defaultPower + gh.maxPower, gh.power, 3);
 	}
 

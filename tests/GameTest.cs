@@ -89,6 +89,17 @@ public abstract class GameTest : IDisposable
 		Assert.True(Until(() => gh.onGround), "the javelin never landed");
 	}
 
+	/// <summary>Charges from the power mark and releases at the throw mark: full power.</summary>
+	protected static void ThrowFromTheMarks(GameHandler gh)
+	{
+		gh.RightStep();
+		gh.player.position = gh.powerMark.transform.position;
+		gh.Charge();
+		gh.player.position = gh.throwMark.transform.position;
+		gh.Throw();
+		gh.ActualThrow();
+	}
+
 	protected static void Frames(int count)
 	{
 		for (int i = 0; i < count; i++) Host.Frame();

@@ -180,12 +180,7 @@ public class PlayerTests : GameTest
 		Assert.Equal(1, SecurePlayerPrefs.GetInt("TotalHotRod"));
 		Assert.Equal("Hot Rod!", NotificationManager.instance.abilityText.text);
 
-		gh.RightStep();
-		gh.player.position = gh.powerMark.transform.position;
-		gh.Charge();
-		gh.player.position = gh.throwMark.transform.position;
-		gh.Throw();
-		gh.ActualThrow();
+		ThrowFromTheMarks(gh);
 		Assert.Equal((gh.defaultPower + gh.maxPower) * 1.05f, gh.power, 3);
 		Assert.True(Until(() => gh.onGround));
 		Assert.NotNull(GameObject.Find("HitEffectFire(Clone)"));

@@ -45,9 +45,13 @@ public class SettingsTests : GameTest
 		Renderer ground = GameObject.Find("Ground").GetComponent<Renderer>();
 		Assert.Equal(ShadowCastingMode.Off, ground.shadowCastingMode);
 		Assert.True(ground.receiveShadows);
+		AudioSource sound = gh.player.GetComponent<AudioSource>();
+		gh.RightStep();
+		Assert.Single(sound.playedOneShots);
 		Find<Toggle>("ToggleSounds").isOn = false;
 		gh.OnToggleSound(false);
-		Assert.Equal(0, gh.useSound);
+		gh.LeftStep();
+		Assert.Single(sound.playedOneShots);
 		gh.CloseSoundGraphics();
 		Assert.Equal(new[] { "Settings" }, OpenWindows());
 		Assert.Equal(4, QualitySettings.GetQualityLevel());

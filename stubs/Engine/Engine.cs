@@ -122,18 +122,6 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		/// <summary>Steps frames until the condition holds (true) or the frames run out (false); lets web requests finish.</summary>
-		public static bool StepUntil(Func<bool> condition, int maxFrames = 500)
-		{
-			for (int i = 0; i < maxFrames; i++)
-			{
-				if (condition()) return true;
-				Step(0.02f);
-				if (pendingRequests > 0) Thread.Sleep(2);
-			}
-			return condition();
-		}
-
 		public static void Step(float dt = 0.02f)
 		{
 			Time.BeginFrame(dt);

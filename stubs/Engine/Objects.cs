@@ -351,7 +351,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || (!engineType && !f.IsPublic)) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || (!engineType && !f.IsPublic)) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 			}

@@ -58,7 +58,6 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public int particleCount { get; private set; }
 
 		public void Play(bool withChildren = true)
 		{
@@ -70,10 +69,8 @@ namespace UnityEngine
 			foreach (ParticleSystem ps in Systems(withChildren)) ps.isPlaying = false;
 		}
 
-		public void Clear(bool withChildren = true)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren)) ps.particleCount = 0;
-		}
+		/// <summary>No particle is ever emitted here, so there is nothing to clear.</summary>
+		public void Clear(bool withChildren = true) { }
 
 		IEnumerable<ParticleSystem> Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 	}

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static HttpClient client;
 		static IWebProxy clientProxy;
@@ -59,7 +59,5 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-
-		public void Dispose() { }
 	}
 }

@@ -27,10 +27,12 @@ namespace GoogleMobileAds.Api
 	public abstract class Ad
 	{
 		public event EventHandler<EventArgs> OnAdLoaded;
+#pragma warning disable CS0067 // attached by AdsManager; here an ad never fails to load or leaves the app
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
 		public event EventHandler<EventArgs> OnAdLeavingApplication;
+#pragma warning restore CS0067
 
 		protected bool loaded;
 

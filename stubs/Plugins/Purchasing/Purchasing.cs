@@ -15,7 +15,6 @@ namespace UnityEngine.Purchasing
 
 	public class Product
 	{
-		public string id;
 		public ProductMetadata metadata;
 	}
 
