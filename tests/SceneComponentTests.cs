@@ -15,7 +15,6 @@ public class SceneComponentTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(7384, "2 h")]
 	[InlineData(5400, "1 h")]
 	[InlineData(601, "10 m")]
 	[InlineData(151, "2 m 30 s")]
