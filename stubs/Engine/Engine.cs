@@ -154,7 +154,11 @@ namespace UnityEngine.StandIn
 				Guard(s.action);
 			}
 			foreach (Func<bool> check in everyFrame.ToList())
-				Guard(() => { if (!check()) everyFrame.Remove(check); });
+			{
+				bool keep = false;
+				Guard(() => keep = check());
+				if (!keep) everyFrame.Remove(check);
+			}
 
 			foreach (Invocation i in invokes.Where(i => i.due <= Time.time).ToList())
 			{
