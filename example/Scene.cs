@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 public static class Scene
 {
-	public static readonly string[] Countries = { "Estonia", "Finland", "Germany", "Norway", "Sweden" };
+	static readonly string[] Countries = { "Estonia", "Finland", "Germany", "Norway", "Sweden" };
 
 	static GameObject Obj(string name, Transform parent, params Type[] components)
 	{

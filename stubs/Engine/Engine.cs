@@ -185,6 +185,7 @@ namespace UnityEngine.StandIn
 			}
 		}
 
+		// A snapshot, checked again as it is walked: what a message destroys or deactivates gets no more messages.
 		static IEnumerable<MonoBehaviour> Behaviours() =>
 			all.OfType<MonoBehaviour>().Where(m => !m.destroyed && m.go.activeInHierarchy && m.enabled).ToList()
 				.Where(m => !m.destroyed && m.go.activeInHierarchy && m.enabled);

@@ -116,7 +116,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
 			transform.Descendants(includeInactive).SelectMany(t => t.go.components.Where(c => !c.destroyed).OfType<T>()).ToArray();
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 	}
 
 	public class Behaviour : Component
