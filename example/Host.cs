@@ -38,7 +38,8 @@ public static class Host
 	}
 
 	static GameObject FindObject(string name) =>
-		UnityEngine.Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject).FirstOrDefault(g => g.name == name)
+		UnityEngine.Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject).Where(g => g.name == name)
+			.OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault()
 		?? UnityEngine.Object.FindObjectsOfType<Button>().Select(b => b.gameObject).FirstOrDefault(g => g.GetComponentsInChildren<Text>().Any(t => t.text == name));
 
 	static object Convert(string arg, Type type)
@@ -52,7 +53,8 @@ public static class Host
 	}
 
 	/// <summary>
-	/// A KeyCode name presses that key; "Component.Method [argument]" calls that public method of the scene's
+	/// A KeyCode name presses that key; "click NAME" taps the named active button; "pointer X Y" puts the pointer
+	/// there, in screen pixels; "Component.Method [argument]" calls that public method of the scene's
 	/// component (or of a component on the object of that name). For a method without parameters the argument
 	/// names the clicked button, which is selected first, as a click does.
 	/// </summary>
@@ -66,6 +68,23 @@ public static class Host
 		int space = line.IndexOf(' ');
 		string target = space < 0 ? line : line.Substring(0, space);
 		string arg = space < 0 ? null : line.Substring(space + 1).Trim();
+		if (target == "click")
+		{
+			Button button = FindObject(arg)?.GetComponent<Button>();
+			if (button == null || !button.gameObject.activeInHierarchy) return "No such button: " + arg;
+			if (!button.interactable) return arg + " is disabled";
+			Engine.Click(button);
+			return null;
+		}
+		if (target == "pointer")
+		{
+			string[] xy = (arg ?? string.Empty).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+				|| !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+				return "Usage: pointer X Y";
+			Input.mousePosition = new Vector3(x, y, 0);
+			return null;
+		}
 		int dot = target.LastIndexOf('.');
 		if (dot < 0) return "Unknown command: " + line;
 		string owner = target.Substring(0, dot), method = target.Substring(dot + 1);
@@ -81,7 +100,10 @@ public static class Host
 			ParameterInfo[] ps = m.GetParameters();
 			if (ps.Length == 0 && arg != null && FindObject(arg) is GameObject clicked)
 				Engine.Select(clicked);
-			object[] args = ps.Length == 0 ? null : new[] { arg == null ? ps[0].DefaultValue : Convert(arg, ps[0].ParameterType) };
+			object[] args = null;
+			if (ps.Length == 1)
+				try { args = new[] { arg == null && ps[0].HasDefaultValue ? ps[0].DefaultValue : Convert(arg ?? string.Empty, ps[0].ParameterType) }; }
+				catch (Exception) { return "Cannot give '" + arg + "' as " + ps[0].ParameterType.Name + " to " + target; }
 			try { m.Invoke(c, args); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			return null;
@@ -89,7 +111,7 @@ public static class Host
 		return "No such method: " + target;
 	}
 
-	/// <summary>The open windows, top last, and the text of each active Text.</summary>
+	/// <summary>The open windows, top last, the text of each active Text and the state of each active Toggle.</summary>
 	public static string Show()
 	{
 		var sb = new StringBuilder();
@@ -97,6 +119,8 @@ public static class Host
 		sb.AppendLine("Windows: " + string.Join(", ", open.Select(w => w.id)));
 		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.text != string.Empty))
 			sb.AppendLine("  " + t.name + ": " + t.text);
+		foreach (Toggle t in UnityEngine.Object.FindObjectsOfType<Toggle>())
+			sb.AppendLine("  " + t.name + ": " + (t.isOn ? "on" : "off"));
 		return sb.ToString();
 	}
 }

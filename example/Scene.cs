@@ -294,11 +294,11 @@ public static class Scene
 		Txt("Text", Btn("ConnectDisconnect", settings.transform).transform).gameObject.AddComponent<LeanLocalizedText>().PhraseName = "Connect";
 		gh.settingsWindow = settings.gameObject;
 		Window graphics = W("SoundGraphics");
-		Ui("ToggleShadows", graphics.transform, typeof(Toggle));
-		Ui("ToggleSounds", graphics.transform, typeof(Toggle));
-		Ui("ToggleAds", graphics.transform, typeof(Toggle));
+		Ui("ToggleShadows", graphics.transform, typeof(Toggle)).GetComponent<Toggle>().onValueChanged.AddListener(gh.OnToggleShadows);
+		Ui("ToggleSounds", graphics.transform, typeof(Toggle)).GetComponent<Toggle>().onValueChanged.AddListener(gh.OnToggleSound);
+		Ui("ToggleAds", graphics.transform, typeof(Toggle)).GetComponent<Toggle>().onValueChanged.AddListener(gh.OnToggleAds);
 		Txt("TextQuality", graphics.transform);
-		Bar("QualitySlider", graphics.transform);
+		Bar("QualitySlider", graphics.transform).onValueChanged.AddListener(_ => gh.OnChangeQuality());
 		gh.graphicsWindow = graphics.gameObject;
 		W("Controls");
 		Window highscores = W("Highscores");
@@ -328,8 +328,9 @@ public static class Scene
 		pw.totalThrowsText = Txt("TotalThrowsText", playerWindow.transform);
 		pw.totalOverStepsText = Txt("TotalOverStepsText", playerWindow.transform);
 		pw.renameField = Field("RenameField", playerWindow.transform).gameObject;
-		Txt("RenameText", pw.renameField.transform);
-		Btn("SaveNameButton", playerWindow.transform);
+		Text renameText = Txt("RenameText", pw.renameField.transform);
+		Btn("RenameButton", playerWindow.transform, () => pw.renameField.SetActive(true));
+		Btn("SaveNameButton", playerWindow.transform, () => gh.SavePlayerRename(renameText));
 		Bar("SatisfactionSlider", Ui("SatisfactionBg", playerWindow.transform).transform, 100);
 		gh.playerPreview = Ui("PlayerPreview", playerWindow.transform, typeof(RawImage));
 		W("About");
@@ -389,7 +390,8 @@ public static class Scene
 		greet.onOpen.AddListener(gh.GreetPlayer);
 		Window home = intro.introSteps[3].GetComponent<Window>();
 		Txt("HomeCountry", home.transform);
-		Btn("ContinueButton", home.transform).interactable = false;
+		wm.continueButton = Btn("ContinueButton", home.transform).gameObject;
+		wm.continueButton.GetComponent<Button>().interactable = false;
 		home.onOpen.AddListener(gh.CheckCountry);
 		Window greetCountry = intro.introSteps[4].GetComponent<Window>();
 		Txt("Text", greetCountry.transform, "The whole of {country} is watching!");

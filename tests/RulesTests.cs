@@ -175,7 +175,8 @@ public class RulesTests : GameTest
 		front.SetActive(true);
 		Assert.Equal(front.transform, parent.transform.GetChild(1));
 		for (int i = 0; i < 30; i++) Engine.Step();
-		Assert.Equal("FPS: 50", fps.GetComponent<Text>().text);
+		// 25 frames stepped with no delay take far less than the half second of game time they stand for.
+		Assert.True(int.Parse(fps.GetComponent<Text>().text.Substring(5)) > 200, fps.GetComponent<Text>().text);
 	}
 
 	[Theory]

@@ -37,10 +37,8 @@ public class SettingsTests : GameTest
 		gh.OpenSoundGraphics();
 		Slider quality = Find<Slider>("QualitySlider");
 		quality.value = 4;
-		gh.OnChangeQuality();
 		Assert.Equal("Beautiful", Find<Text>("TextQuality").text);
 		Find<Toggle>("ToggleShadows").isOn = true;
-		gh.OnToggleShadows(true);
 		Assert.Equal(ShadowCastingMode.On, gh.player.GetComponentInChildren<Renderer>().shadowCastingMode);
 		Renderer ground = GameObject.Find("Ground").GetComponent<Renderer>();
 		Assert.Equal(ShadowCastingMode.Off, ground.shadowCastingMode);
@@ -48,8 +46,7 @@ public class SettingsTests : GameTest
 		AudioSource sound = gh.player.GetComponent<AudioSource>();
 		gh.RightStep();
 		Assert.Single(sound.playedOneShots);
-		Find<Toggle>("ToggleSounds").isOn = false;
-		gh.OnToggleSound(false);
+		Assert.Null(Host.Execute("ToggleSounds.set_isOn false"));
 		gh.LeftStep();
 		Assert.Single(sound.playedOneShots);
 		gh.CloseSoundGraphics();
@@ -59,7 +56,6 @@ public class SettingsTests : GameTest
 		Assert.Equal(1, SecurePlayerPrefs.GetInt("UseShadows"));
 		Assert.Equal(0, SecurePlayerPrefs.GetInt("UseSound"));
 		Find<Toggle>("ToggleShadows").isOn = false;
-		gh.OnToggleShadows(false);
 		Assert.False(ground.receiveShadows);
 	}
 
@@ -67,14 +63,14 @@ public class SettingsTests : GameTest
 	public void ControlButtonsMoveInEditModeAndKeepTheirPlaces()
 	{
 		GameHandler gh = StartReturning();
-		Input.mousePosition = new Vector3(500, 300, 0);
+		Host.Execute("pointer 500 300");
 		gh.MoveThrowButton();
 		Assert.Equal(1700, gh.throwButton.GetComponent<RectTransform>().anchoredPosition.x);
 		gh.OpenControls();
 		Assert.True(gh.editMode);
 		Assert.Equal(gh.colorEditModeOn, gh.throwButton.GetComponent<Image>().color);
 		gh.MoveThrowButton();
-		Input.mousePosition = new Vector3(100, 600, 0);
+		Host.Execute("pointer 100 600");
 		gh.MoveLeftStepButton();
 		gh.SaveControls();
 		gh.CloseControls();

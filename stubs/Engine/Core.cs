@@ -14,14 +14,18 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static float scaledTime, unscaledTime, frameDelta;
+		static float scaledTime, frameDelta;
+		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		/// <summary>The stepped frames' unscaled time, for the runner's schedule.</summary>
+		internal static float unscaledTime;
 		internal static bool inFixedStep;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get; private set; }
 		public static float time => scaledTime;
 		public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
-		public static float realtimeSinceStartup => unscaledTime;
+		/// <summary>Real time since the engine started, as Unity's.</summary>
+		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 
 		internal static void BeginFrame(float dt)
 		{
@@ -36,6 +40,7 @@ namespace UnityEngine
 			scaledTime = unscaledTime = frameDelta = 0;
 			frameCount = 0;
 			timeScale = 1;
+			clock.Restart();
 		}
 	}
 
@@ -100,8 +105,9 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get; } = Convert.ToHexString(
-			SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
+		/// <summary>One device for each prefs folder.</summary>
+		public static string deviceUniqueIdentifier => Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(
+			Environment.MachineName + "/" + Environment.UserName + "/" + Path.GetFullPath(Application.persistentDataPath)))).ToLowerInvariant();
 	}
 
 	public static class QualitySettings

@@ -43,7 +43,7 @@ namespace UnityEngine.StandIn
 
 		/// <summary>Runs an action on the frames once this much unscaled time has passed.</summary>
 		public static void Schedule(float seconds, Action action) =>
-			scheduled.Add(new Scheduled { due = Time.realtimeSinceStartup + seconds, action = action });
+			scheduled.Add(new Scheduled { due = Time.unscaledTime + seconds, action = action });
 
 		/// <summary>Calls check once a frame, after Update, until it returns false.</summary>
 		public static void EveryFrame(Func<bool> check) => everyFrame.Add(check);
@@ -108,7 +108,10 @@ namespace UnityEngine.StandIn
 				button.onClick.Invoke();
 		}
 
-		/// <summary>Frames in real time at 50 a second until Application.Quit or until beforeFrame says stop.</summary>
+		/// <summary>
+		/// Frames in real time at 50 a second until Application.Quit or until beforeFrame says stop; then the prefs
+		/// are written, as Unity writes them when the application quits.
+		/// </summary>
 		public static void Run(Func<bool> beforeFrame, Action frame = null)
 		{
 			var clock = Stopwatch.StartNew();
@@ -120,6 +123,7 @@ namespace UnityEngine.StandIn
 				int wait = (int)(frames * 20 - clock.ElapsedMilliseconds);
 				if (wait > 0) Thread.Sleep(wait);
 			}
+			PlayerPrefs.Save();
 		}
 
 		public static void Step(float dt = 0.02f)
@@ -148,7 +152,7 @@ namespace UnityEngine.StandIn
 
 			foreach (MonoBehaviour mb in Behaviours()) if (mb.started) Send(mb, "Update");
 
-			foreach (Scheduled s in scheduled.Where(s => s.due <= Time.realtimeSinceStartup).ToList())
+			foreach (Scheduled s in scheduled.Where(s => s.due <= Time.unscaledTime).ToList())
 			{
 				scheduled.Remove(s);
 				Guard(s.action);

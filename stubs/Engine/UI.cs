@@ -75,17 +75,42 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 
+	/// <summary>The value stays within its limits, also when they are set after it; a change calls onValueChanged.</summary>
 	public class Slider : Selectable
 	{
-		float current;
-		public float minValue;
-		public float maxValue = 1;
-		public float value { get => current; set => current = Math.Clamp(value, minValue, Math.Max(minValue, maxValue)); }
+		float current, min, max = 1;
+		public UnityEvent<float> onValueChanged = new UnityEvent<float>();
+		public float minValue { get => min; set { min = value; this.value = current; } }
+		public float maxValue { get => max; set { max = value; this.value = current; } }
+
+		public float value
+		{
+			get => current;
+			set
+			{
+				float clamped = Math.Clamp(value, min, Math.Max(min, max));
+				if (clamped == current) return;
+				current = clamped;
+				onValueChanged.Invoke(clamped);
+			}
+		}
 	}
 
 	public class Toggle : Selectable
 	{
-		public bool isOn;
+		bool on;
+		public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
+
+		public bool isOn
+		{
+			get => on;
+			set
+			{
+				if (on == value) return;
+				on = value;
+				onValueChanged.Invoke(value);
+			}
+		}
 	}
 
 	public class InputField : Selectable
