@@ -84,6 +84,9 @@ public static class Scene
 	{
 		GameObject p = Obj(name, null, typeof(Animator), typeof(Rigidbody), typeof(AudioSource), typeof(PlayerController));
 		p.GetComponent<Rigidbody>().useGravity = false;
+		BoxCollider body = p.AddComponent<BoxCollider>();
+		body.center = new Vector3(0, 1, 0);
+		body.size = new Vector3(0.5f, 1.8f, 0.5f);
 		Obj("Body", p.transform, typeof(Renderer));
 		GameObject hand = Obj("Hand", p.transform);
 		hand.transform.localPosition = new Vector3(0.3f, 1.6f, 0.2f);
@@ -159,7 +162,11 @@ public static class Scene
 		gh.playerStartPos.transform.position = new Vector3(0, 0, -20);
 		gh.powerMark = Obj("PowerMark", null);
 		gh.powerMark.transform.position = new Vector3(0, 0, -4);
-		gh.throwMark = Obj("ThrowMark", null);
+		gh.throwMark = Obj("ThrowMark", null, typeof(BoxCollider), typeof(ThrowLineController));
+		BoxCollider line = gh.throwMark.GetComponent<BoxCollider>();
+		line.isTrigger = true;
+		line.center = new Vector3(0, 1, 0.5f);
+		line.size = new Vector3(60, 2, 1);
 		Obj("_Points", null);
 		var camera = Obj("Main Camera", null, typeof(Camera), typeof(FollowObject), typeof(CameraMovement));
 		camera.tag = "MainCamera";

@@ -173,20 +173,32 @@ public class GameFlowTests : GameTest
 	}
 
 	[Fact]
-	public void AFoulGivesNoResultAndRestarts()
+	public void RunningOverTheLineIsAFoulWithNoResult()
 	{
 		GameHandler gh = StartReturning();
-		gh.RightStep();
-		Frames(5);
-		gh.SetFailed();
-		Assert.Equal(Vector3.zero, gh.player.GetComponent<Rigidbody>().velocity);
-		gh.ShowResult();
-		Assert.False(gh.panelShowResults.activeSelf);
-		gh.OpenFailWindow();
-		Assert.Equal(new[] { "Failed" }, OpenWindows());
+		for (int i = 0; i < 8; i++)
+		{
+			if (i % 2 == 0) gh.RightStep(); else gh.LeftStep();
+			Host.Frame();
+		}
+		Assert.True(Until(() => OpenWindows().Contains("Failed")));
+		Assert.Equal(1, SecurePlayerPrefs.GetInt("TotalOverSteps"));
+		Frames(50);
+		Engine.Click(Find<Button>("ShowResultsButton"));
+		Frames(2);
+		Assert.DoesNotContain("Results", OpenWindows());
 		gh.CloseFailWindow();
 		Assert.False(gh.failed);
-		Assert.False(gh.running);
 		Assert.Equal(gh.playerStartPos.transform.position, gh.player.position);
+	}
+
+	[Fact]
+	public void AThrowReleasedAtTheLineIsNoFoul()
+	{
+		GameHandler gh = StartReturning();
+		ThrowFromTheMarks(gh);
+		Assert.True(Until(() => gh.onGround));
+		Assert.False(gh.failed);
+		Assert.Equal(0, SecurePlayerPrefs.GetInt("TotalOverSteps"));
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine's physics: rigid bodies under gravity, axis-aligned box colliders,
-// OnCollisionEnter and raycasts. Not the real engine.
+// OnCollisionEnter, OnTriggerEnter and raycasts. Not the real engine.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.StandIn;
@@ -31,6 +31,7 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
+		public bool isTrigger;
 
 		internal virtual bool Bounds(out Vector3 min, out Vector3 max) { min = max = Vector3.zero; return false; }
 	}
@@ -98,18 +99,24 @@ namespace UnityEngine
 						if (lo.x > hi.x || lo.y > hi.y || lo.z > hi.z) continue;
 						now.Add((own, other));
 						if (contacts.Contains((own, other))) continue;
+						if (own.isTrigger || other.isTrigger)
+						{
+							Notify(b.gameObject, "OnTriggerEnter", other);
+							Notify(other.gameObject, "OnTriggerEnter", own);
+							continue;
+						}
 						var point = new[] { new ContactPoint { point = (lo + hi) / 2 } };
-						Notify(b.gameObject, new Collision { collider = other, contacts = point });
-						Notify(other.gameObject, new Collision { collider = own, contacts = point });
+						Notify(b.gameObject, "OnCollisionEnter", new Collision { collider = other, contacts = point });
+						Notify(other.gameObject, "OnCollisionEnter", new Collision { collider = own, contacts = point });
 					}
 			contacts.Clear();
 			contacts.UnionWith(now);
 		}
 
-		static void Notify(GameObject go, Collision collision)
+		static void Notify(GameObject go, string message, object arg)
 		{
 			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().Where(m => m.enabled && !m.destroyed).ToList())
-				Engine.Send(mb, "OnCollisionEnter", collision);
+				Engine.Send(mb, message, arg);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
