@@ -326,7 +326,7 @@ public static class Scene
 		Window shopWindow = W("Shop");
 		gh.shopScrollViewGO = Ui("ScrollView", shopWindow.transform, typeof(ScrollRect));
 		foreach (var (key, price) in new[] { ("AbilityHotRod", 10000), ("AbilityZeusTouch", 15000) })
-			shop.items.Add(new ShopManager.ShopItem { key = key, price = price, buyButton = Btn("Buy" + key, gh.shopScrollViewGO.transform) });
+			shop.items.Add(new ShopManager.ShopItem { key = key, price = price, buyButton = Btn("Buy" + key, gh.shopScrollViewGO.transform, () => shop.BuyItem(key)) });
 		Window playerWindow = W("Player", objectName: "PlayerPanel");
 		PlayerWindow pw = playerWindow.gameObject.AddComponent<PlayerWindow>();
 		pw.playerLevelText = Txt("LevelText", playerWindow.transform);

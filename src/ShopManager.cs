@@ -40,8 +40,27 @@ public class ShopManager : MonoBehaviour {
 	/// </summary>
 	public void CheckItemAvailability(){
 		foreach (ShopItem item in items) {
-			bool owned = SecurePlayerPrefs.GetBool (item.key, false);
-			item.buyButton.interactable = !owned && GameHandler.instance.playerMoney.Value >= item.price;
+			item.buyButton.interactable = CanBuy (item);
 		}
+	}
+
+	/// <summary>
+	/// Buys the item of the key when it can be bought: its price comes off the coins and the key is set.
+	/// The game reads the owned abilities when the scene loads.
+	/// </summary>
+	public void BuyItem(string key){
+		ShopItem item = items.Find (i => i.key == key);
+		if (item == null || !CanBuy (item)) {
+			return;
+		}
+		GameHandler.instance.UpdatePlayerMoney (-item.price);
+		SecurePlayerPrefs.SetBool (item.key, true);
+		SecurePlayerPrefs.Save ();
+		CheckItemAvailability ();
+	}
+
+	bool CanBuy(ShopItem item){
+		bool owned = SecurePlayerPrefs.GetBool (item.key, false);
+		return !owned && GameHandler.instance.playerMoney.Value >= item.price;
 	}
 }

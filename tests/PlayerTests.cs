@@ -71,24 +71,37 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void ShopItemsAreBuyableOnlyWhenAffordableAndNotOwned()
+	public void BuyingInTheShopTakesThePriceAndOwnsTheItem()
+	{
+		GameHandler gh = StartReturning(() => PlayerPrefs.SetInt("Money", 12000));
+		gh.OpenShopWindow();
+		Assert.Equal(new[] { "Shop" }, OpenWindows());
+		Assert.False(Find<Button>("BuyAbilityZeusTouch").interactable);
+		Engine.Click(Find<Button>("BuyAbilityHotRod"));
+		Assert.Equal(2000, gh.playerMoney.Value);
+		Assert.True(SecurePlayerPrefs.GetBool("AbilityHotRod"));
+		Assert.False(Find<Button>("BuyAbilityHotRod").interactable);
+		gh.CloseShopWindow();
+		gh.RestartGame();
+		Frames(2);
+		Assert.Equal(Color.white, GameHandler.instance.playerAbilityHotRod.GetComponent<Image>().color);
+	}
+
+	[Fact]
+	public void AnItemOwnedOrDearerThanTheCoinsIsNotBought()
 	{
 		GameHandler gh = StartReturning(() =>
 		{
 			PlayerPrefs.SetInt("Money", 12000);
-			PlayerPrefs.SetInt("AbilityZeusTouch", 0);
+			SecurePlayerPrefs.SetBool("AbilityHotRod", true);
 		});
-		gh.OpenShopWindow();
-		Assert.Equal(new[] { "Shop" }, OpenWindows());
-		Assert.True(Find<Button>("BuyAbilityHotRod").interactable);
-		Assert.False(Find<Button>("BuyAbilityZeusTouch").interactable);
-		SecurePlayerPrefs.SetBool("AbilityHotRod", true);
-		gh.UpdatePlayerMoney(5000);
-		ShopManager.instance.CheckItemAvailability();
-		Assert.False(Find<Button>("BuyAbilityHotRod").interactable);
-		Assert.True(Find<Button>("BuyAbilityZeusTouch").interactable);
-		gh.CloseShopWindow();
-		Assert.Empty(OpenWindows());
+		ShopManager.instance.BuyItem("AbilityHotRod");
+		ShopManager.instance.BuyItem("AbilityZeusTouch");
+		Assert.Equal(12000, gh.playerMoney.Value);
+		Assert.False(SecurePlayerPrefs.GetBool("AbilityZeusTouch"));
+		gh.UpdatePlayerMoney(3000);
+		ShopManager.instance.BuyItem("AbilityZeusTouch");
+		Assert.Equal(0, gh.playerMoney.Value);
 	}
 
 	[Fact]
