@@ -12,6 +12,7 @@ public class Countdown : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		counterText = GetComponent<Text> ();
+		nextTime = Time.time;
 	}
 
 	public void SetSeconds(float seconds) {
@@ -22,8 +23,8 @@ public class Countdown : MonoBehaviour {
 	void Update () {
 		if(Time.time >= nextTime)
         {
-            // One second comes off per tick. nextTime moves forward by exactly 1 each tick, so
-            // ticks stay on whole seconds of Time.time.
+            // One second comes off per tick. nextTime starts at the start's time and moves forward by
+            // exactly 1 each tick, so ticks stay on whole seconds from the start.
             totalSeconds--;
 
             if (totalSeconds < 0)

@@ -32,11 +32,11 @@ public class FollowObject : MonoBehaviour {
         // The eased height is used only with freezeY; otherwise Y jumps straight to the target.
         if (!freezeY)
         {
-            transform.position = new Vector3(newPos.x, newPos.y, newPos.z) + this.offset;
+            transform.position = new Vector3(newPos.x, newPos.y + this.offset.y, newPos.z + this.offset.z);
         }
         else
         {
-            transform.position = new Vector3(newPos.x, currentY, newPos.z) + this.offset;
+            transform.position = new Vector3(newPos.x, currentY, newPos.z + this.offset.z);
         }
     }
 }

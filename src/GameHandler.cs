@@ -717,7 +717,7 @@ public class GameHandler : MonoBehaviour
                 if (currentLeague.Active && currentLeague.EndDate != DateTime.MaxValue)
                 {
                     TimeSpan leagueTimeLeft = (currentLeague.EndDate - serverDateTimeAsLocalDateTime);
-                    leagueTimerText.text = leagueTimeLeft.Hours.ToString("00") + ":" + leagueTimeLeft.Minutes.ToString("00") + ":" + leagueTimeLeft.Seconds.ToString("00");
+                    leagueTimerText.text = ((int)leagueTimeLeft.TotalHours).ToString("00") + ":" + leagueTimeLeft.Minutes.ToString("00") + ":" + leagueTimeLeft.Seconds.ToString("00");
 
                     if (leagueTimeLeft.TotalSeconds <= 0)
                     {
@@ -3137,7 +3137,7 @@ public class GameHandler : MonoBehaviour
                 LeagueItem li = child.GetComponent<LeagueItem>();
                 if (li != null)
                 {
-                    li.PlayersText.text = league.Players.ToString();
+                    li.PlayersText.text = string.Format(LeanLocalization.GetTranslationText("TextPlayers"), league.Players.ToString());
                 }
             }
         }

@@ -52,7 +52,7 @@ public class LeagueTests : GameTest
 		Assert.True(Until(() => !gh.joinLeagueButton.interactable));
 		Assert.Equal("You joined the league!", NotificationManager.instance.messageText.text);
 		Assert.Equal(2, SecurePlayerPrefs.GetInt("League"));
-		Assert.True(Until(() => Item(gh, "Open").PlayersText.text == "2"));
+		Assert.True(Until(() => Item(gh, "Open").PlayersText.text == "2 players"));
 		gh.JoinLeague();
 		Assert.True(Until(() => NotificationManager.instance.messageText.text == "You are already in this league."));
 	}
@@ -91,7 +91,7 @@ public class LeagueTests : GameTest
 		Assert.Equal("LeagueInfo", WindowManager.instance.GetCurrentWindow().id);
 		Assert.Equal("League created!", NotificationManager.instance.messageText.text);
 		Assert.True(Until(() => gh.leagueTimerText.transform.parent.gameObject.activeSelf && gh.leagueTimerText.text != string.Empty));
-		Assert.Matches(@"^23:59:\d\d$", gh.leagueTimerText.text);
+		Assert.Matches(@"^47:59:\d\d$", gh.leagueTimerText.text);
 		gh.CloseLeagueInfo();
 		gh.CreateLeague();
 		Assert.True(Until(() => NotificationManager.instance.messageText.text == "You already have a league running."));

@@ -134,6 +134,7 @@ public class PlayerTests : GameTest
 		gh.CheckForRateWindow();
 		Assert.Equal(new[] { "Rate" }, OpenWindows());
 		gh.RateNow();
+		Assert.Contains("OpenURL: market://details?id=", Log.ToString());
 		Assert.Empty(OpenWindows());
 		Assert.Equal(30, Math.Round(TimeSpan.FromTicks(long.Parse(SecurePlayerPrefs.GetString("RatingTicks")) - DateTime.Now.Ticks).TotalDays));
 		gh.NeverAskRating();

@@ -153,6 +153,7 @@ public class RulesTests : GameTest
 		mover.speed = 10;
 		var follower = new GameObject("Follower", typeof(FollowObject)).GetComponent<FollowObject>();
 		follower.target = target.transform;
+		follower.offset = new Vector3(2, 7.5f, 0);
 		var fps = new GameObject("Fps", typeof(FPSCounter));
 		var parent = new GameObject("Parent");
 		var front = new GameObject("Front", typeof(BringToFront));
@@ -168,13 +169,16 @@ public class RulesTests : GameTest
 		Engine.Step();
 		Assert.Equal(camera.transform.forward, board.transform.forward);
 		Assert.Equal(new Vector3(0, 10, 0.2f), camera.transform.position);
-		Assert.Equal(new Vector3(0.18f, 8.5f, 100), follower.transform.position);
+		Assert.Equal(new Vector3(0.3f, 8.5f, 100), follower.transform.position);
 		Assert.True(effect.GetComponentsInChildren<ParticleSystem>().Length == 2);
 		Engine.Step();
 		Assert.All(effect.GetComponentsInChildren<ParticleSystem>(), p => Assert.True(p.isPlaying));
 		front.SetActive(true);
 		Assert.Equal(front.transform, parent.transform.GetChild(1));
+		follower.freezeY = true;
 		for (int i = 0; i < 30; i++) Engine.Step();
+		Assert.InRange(follower.transform.position.x, 4, 5);
+		Assert.Equal(8.5f, follower.transform.position.y, 3);
 		// 25 frames stepped with no delay take far less than the half second of game time they stand for.
 		Assert.True(int.Parse(fps.GetComponent<Text>().text.Substring(5)) > 200, fps.GetComponent<Text>().text);
 	}

@@ -27,6 +27,15 @@ public class SceneComponentTests : GameTest
 	}
 
 	[Fact]
+	public void CountdownStartedLateTakesOneSecondASecond()
+	{
+		for (int i = 0; i < 500; i++) Engine.Step();
+		Text text = Counter(100);
+		for (int i = 0; i < 11; i++) Engine.Step();
+		Assert.Equal("1 m 39 s", text.text);
+	}
+
+	[Fact]
 	public void CountdownDestroysItsPanelWhenTimeRunsOut()
 	{
 		Text text = Counter(0);
