@@ -200,6 +200,7 @@ public class PlayerTests : GameTest
 		Assert.NotNull(GameObject.Find("HitEffectFire(Clone)"));
 		Assert.Null(GameObject.Find("HitEffectLightning(Clone)"));
 		gh.ShowResultActual();
+		Settle();
 		gh.OpenHighscores();
 		gh.UpdateTodayHighscores();
 		Assert.True(Until(() => gh.highscoreListContent.transform.childCount == 1));
