@@ -176,11 +176,7 @@ public class GameFlowTests : GameTest
 	public void RunningOverTheLineIsAFoulWithNoResult()
 	{
 		GameHandler gh = StartReturning();
-		for (int i = 0; i < 8; i++)
-		{
-			if (i % 2 == 0) gh.RightStep(); else gh.LeftStep();
-			Host.Frame();
-		}
+		Steps(gh, 8);
 		Assert.True(Until(() => OpenWindows().Contains("Failed")));
 		Assert.Equal(1, SecurePlayerPrefs.GetInt("TotalOverSteps"));
 		Frames(50);

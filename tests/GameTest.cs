@@ -76,14 +76,20 @@ public abstract class GameTest : IDisposable
 		return StartGame();
 	}
 
-	/// <summary>Runs some steps, charges and throws with Space, and waits for the javelin to land.</summary>
-	protected static void Throw(GameHandler gh, int steps = 6)
+	/// <summary>Footprint steps, right then left, one a frame.</summary>
+	protected static void Steps(GameHandler gh, int steps)
 	{
 		for (int i = 0; i < steps; i++)
 		{
 			if (i % 2 == 0) gh.RightStep(); else gh.LeftStep();
 			Host.Frame();
 		}
+	}
+
+	/// <summary>Runs some steps, charges and throws with Space, and waits for the javelin to land.</summary>
+	protected static void Throw(GameHandler gh, int steps = 6)
+	{
+		Steps(gh, steps);
 		Engine.Press(KeyCode.Space);
 		Frames(2);
 		Assert.True(Until(() => gh.onGround), "the javelin never landed");
