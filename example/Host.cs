@@ -72,7 +72,7 @@ public static class Host
 		{
 			Button button = FindObject(arg)?.GetComponent<Button>();
 			if (button == null || !button.gameObject.activeInHierarchy) return "No such button: " + arg;
-			if (!button.interactable) return arg + " is disabled";
+			if (!Engine.Interactable(button)) return arg + " is disabled";
 			Engine.Click(button);
 			return null;
 		}

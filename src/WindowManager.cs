@@ -94,7 +94,7 @@ public class WindowManager : MonoBehaviour {
 
                 if (windowStack.Count > 0) {
                     window = windowStack[windowStack.Count - 1];
-                    OpenWindow(window.id, true, true);
+                    OpenWindow(window.id, true, false);
                 }
             }
         }
@@ -209,7 +209,7 @@ public class WindowManager : MonoBehaviour {
 
 			CanvasGroup cg = w.gameObject.GetComponent<CanvasGroup>();
 			if(cg != null){
-				cg.interactable = false;
+				cg.interactable = true;
 			}
 
             Transform target = go.transform.Find("ContinueButton");
@@ -364,7 +364,7 @@ public class WindowManager : MonoBehaviour {
 
 		if(windowStack.Count <= 0){
 			OpenWindow (windowName, toStack, closePrevious, useSound);
-		}else if (windowStack.Count > 0) {
+		}else if (windowStack.Count > 0 && !windowStack.Contains (w)) {
 			windowStack.Insert (0, w);
 		}
 	}

@@ -63,6 +63,7 @@ public class WindowTests : GameTest
 		Assert.Equal(new[] { "Offer" }, OpenWindows());
 		Wm.OpenWindow("Settings");
 		Wm.OpenIfNoOtherWindowOpenOtherwiseMoveToBottom("DailyReward");
+		Wm.OpenIfNoOtherWindowOpenOtherwiseMoveToBottom("DailyReward");
 		Assert.Equal(new[] { "DailyReward", "Offer", "Settings" }, Stack());
 		Assert.Equal(new[] { "Settings" }, OpenWindows());
 		Wm.GoBack();

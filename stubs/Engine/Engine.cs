@@ -100,11 +100,19 @@ namespace UnityEngine.StandIn
 				EventSystems.EventSystem.current.currentSelectedGameObject = go;
 		}
 
-		/// <summary>A click: selects the button, then runs its onClick when it is active and interactable.</summary>
+		/// <summary>Whether the button takes a click: it is interactable and no CanvasGroup on it or above it says otherwise.</summary>
+		public static bool Interactable(Button button)
+		{
+			for (Transform t = button.transform; t != null; t = t.parent)
+				if (t.GetComponent<CanvasGroup>() is CanvasGroup group && !group.interactable) return false;
+			return button.interactable;
+		}
+
+		/// <summary>A click: selects the button, then runs its onClick when it is active and takes clicks.</summary>
 		public static void Click(Button button)
 		{
 			Select(button.gameObject);
-			if (button.gameObject.activeInHierarchy && button.interactable)
+			if (button.gameObject.activeInHierarchy && Interactable(button))
 				button.onClick.Invoke();
 		}
 
