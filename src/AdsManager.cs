@@ -66,8 +66,8 @@ public class AdsManager : MonoBehaviour
 			canShowDailyInterstitial = true;
 		}
 
-		// Runs at once and then every 3 seconds; it also creates the first interstitial when none
-		// exists.
+		// Runs at once and then every 3 seconds; it also creates an interstitial when none exists:
+		// the first, or a new one after a load failed.
 		InvokeRepeating("CheckInterstitial", 0, 3f);
 	}
 
@@ -172,6 +172,13 @@ public class AdsManager : MonoBehaviour
 				unitId = Constants.defaultInterstitialAdId;
 			}
 
+			// The previous native ad is released, and nothing is shown until the new one loads.
+			if(this.interstitial != null)
+			{
+				this.interstitial.Destroy();
+			}
+			interstitialAvailable = false;
+
 			// Initialize an InterstitialAd.
 			this.interstitial = new InterstitialAd(unitId);
 
@@ -242,6 +249,9 @@ public class AdsManager : MonoBehaviour
 
 	private void HandleInterstitialAdFailedToLoad(object sender, AdFailedToLoadEventArgs e)
 	{
+		// CheckInterstitial requests a new one.
+		interstitial.Destroy();
+		interstitial = null;
 	}
 
 	private void HandleInterstitialAdLoaded(object sender, EventArgs e)
@@ -273,6 +283,11 @@ public class AdsManager : MonoBehaviour
 			{
 				if(showAds)
 				{
+					if(bannerView != null)
+					{
+						bannerView.Destroy();
+					}
+
 					// Create a 320x50 banner at the bottom of the screen
 					bannerView = new BannerView(unitId, AdSize.Banner, AdPosition.Bottom);
 

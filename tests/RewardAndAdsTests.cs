@@ -74,6 +74,7 @@ public class RewardAndAdsTests : GameTest
 
 		WindowManager.instance.OpenWindow("AdPanel");
 		Assert.True(Field<BannerView>(AdsManager.instance, "bannerView").IsShown);
+		Frames(150);
 		before = Interstitial();
 		gh.ShowAdAndCloseAdPanel();
 		Assert.NotSame(before, Interstitial());
