@@ -10,8 +10,6 @@ public static class Program
 {
 	public static void Main()
 	{
-		// The Unity player runs the scripts with the invariant culture; the system's UI language still picks the game's.
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		var lines = new BlockingCollection<string>();
 		new Thread(() =>
 		{

@@ -1140,7 +1140,8 @@ public class GameHandler : MonoBehaviour
     {
         long today = DateTime.Now.Date.Ticks;
         string lastThrowTicks = SecurePlayerPrefs.GetString("LastThrowTicks", today.ToString());
-        long lastThrow = long.Parse(lastThrowTicks);
+        // Days already taken off are counted from the day they were taken.
+        long lastThrow = Math.Max(long.Parse(lastThrowTicks), long.Parse(SecurePlayerPrefs.GetString("SatisfactionTicks", "0")));
         DateTime nextDay = DateTime.Now.Date;
         DateTime prev = new DateTime(lastThrow);
         TimeSpan ts = TimeSpan.FromTicks(nextDay.Ticks - prev.Ticks);
@@ -1148,6 +1149,7 @@ public class GameHandler : MonoBehaviour
         if (days > 1)
         {
             currentSatisfaction -= (float)days * 5f;
+            SecurePlayerPrefs.SetString("SatisfactionTicks", today.ToString());
         }
 
         if (currentSatisfaction < 10)
@@ -1896,7 +1898,7 @@ public class GameHandler : MonoBehaviour
             toggleSounds.isOn = false;
         }
 
-        useShadows = SecurePlayerPrefs.GetInt("UseShadows", 1);
+        useShadows = SecurePlayerPrefs.GetInt("UseShadows", 0);
 
         if (useShadows == 1)
         {
@@ -2146,7 +2148,8 @@ public class GameHandler : MonoBehaviour
 
             if (lastRating > nextRemind.Ticks)
             {
-                nextRating = lastRating - nextRemind.Ticks;
+                // A date still ahead (a first start, rated or never ask) holds the reminder.
+                nextRating = 0;
             }
             else
             {
@@ -2761,7 +2764,7 @@ public class GameHandler : MonoBehaviour
                     {
                         newListItem.transform.FindChild("Medal").GetComponent<Image>().sprite = medals[0];
                         topScoreGlobal = new TopScore();
-                        topScoreGlobal.Length = float.Parse(dataObj.GetString("score"));
+                        topScoreGlobal.Length = float.Parse(dataObj.GetString("score"), System.Globalization.CultureInfo.InvariantCulture);
                         topScoreGlobal.Country = dataObj.GetString("country");
                     }
                     else if (rank == "2")
@@ -2883,7 +2886,7 @@ public class GameHandler : MonoBehaviour
                 if (rank == "1")
                 {
                     topScoreNational = new TopScore();
-                    topScoreNational.Length = float.Parse(dataObj.GetString("score"));
+                    topScoreNational.Length = float.Parse(dataObj.GetString("score"), System.Globalization.CultureInfo.InvariantCulture);
                     topScoreNational.Country = dataObj.GetString("country");
 
                     Sprite flag = countryFlags.Find(x => x.name == topScoreNational.Country);
@@ -3378,12 +3381,12 @@ public class GameHandler : MonoBehaviour
         form.AddField("exp", totalExperience.ToString());
         form.AddField("level_exp", LevelExperience.Value.ToString());
         form.AddField("money", playerMoney.Value);
-        form.AddField("record", currentRecord.ToString());
-        form.AddField("day_record", currentDayRecord.ToString());
+        form.AddField("record", currentRecord.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        form.AddField("day_record", currentDayRecord.ToString(System.Globalization.CultureInfo.InvariantCulture));
         string abilities = GetAbilities();
         form.AddField("abilities", abilities);
         form.AddField("current_league", currentLeague.Id.ToString());
-        form.AddField("sponsor_satisfaction", currentSatisfaction.ToString());
+        form.AddField("sponsor_satisfaction", currentSatisfaction.ToString(System.Globalization.CultureInfo.InvariantCulture));
         form.AddField("top_speed", 0);
         form.AddField("top_power", 0);
         form.AddField("country", currentCountry);
@@ -3409,7 +3412,7 @@ public class GameHandler : MonoBehaviour
         string url = "http://ixrovik.example/unity3d/javelin/api/highscores.php";
         WWWForm form = new WWWForm();
         form.AddField("name", playerName);
-        form.AddField("length", distance.ToString("F2"));
+        form.AddField("length", distance.ToString("F2", System.Globalization.CultureInfo.InvariantCulture));
         form.AddField("country", SecurePlayerPrefs.GetString("Country", "Finland"));
         form.AddField("device_id", SystemInfo.deviceUniqueIdentifier);
         form.AddField("league_id", currentLeague.Id);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -98,6 +99,29 @@ public class HighscoreTests : GameTest
 		Settle();
 		Assert.Equal(z + 70 * 1.45f, GameObject.Find("FlagNationalTop").transform.position.z, 3);
 		Assert.Equal("Sweden", gh.countryFlag.GetComponent<Image>().sprite.name);
+	}
+
+	[Fact]
+	public void AFinnishDeviceReadsAndPostsScoresWithAPoint()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+		try
+		{
+			GameHandler gh = StartReturning();
+			Throw(gh);
+			gh.ShowResultActual();
+			string length = gh.lengthText.text;
+			Assert.True(Until(() => GameObject.Find("FlagGlobalTop") != null && GameObject.Find("FlagNationalTop") != null));
+			Assert.Equal(length.Replace(',', '.'), Find<Transform>("ScreenHighscores").GetChild(0).Find("Length").GetComponent<Text>().text);
+			float z = gh.throwMark.transform.position.z + float.Parse(length.Split(' ')[0]) * 1.45f;
+			Assert.Equal(z, GameObject.Find("FlagGlobalTop").transform.position.z, 2);
+			Assert.Equal(z, GameObject.Find("FlagNationalTop").transform.position.z, 2);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

@@ -123,6 +123,7 @@ public class PlayerTests : GameTest
 	{
 		GameHandler gh = StartReturning();
 		long today = DateTime.Now.Date.Ticks;
+		SecurePlayerPrefs.SetString("RatingTicks", DateTime.Now.Date.AddDays(-3).Ticks.ToString());
 		gh.CheckForRateWindow();
 		Assert.Equal(new[] { "Rate" }, OpenWindows());
 		Assert.Equal(today.ToString(), SecurePlayerPrefs.GetString("RatingTicks"));
@@ -137,6 +138,8 @@ public class PlayerTests : GameTest
 		Assert.Contains("OpenURL: market://details?id=", Log.ToString());
 		Assert.Empty(OpenWindows());
 		Assert.Equal(30, Math.Round(TimeSpan.FromTicks(long.Parse(SecurePlayerPrefs.GetString("RatingTicks")) - DateTime.Now.Ticks).TotalDays));
+		gh.CheckForRateWindow();
+		Assert.Empty(OpenWindows());
 		gh.NeverAskRating();
 		Assert.Equal(9999, Math.Round(TimeSpan.FromTicks(long.Parse(SecurePlayerPrefs.GetString("RatingTicks")) - DateTime.Now.Ticks).TotalDays));
 	}

@@ -23,6 +23,8 @@ public class RulesTests : GameTest
 			PlayerPrefs.SetString("LastThrowTicks", DaysAgo(days));
 		});
 		Assert.Equal(after, SecurePlayerPrefs.GetFloat("Satisfaction"));
+		GameHandler.instance.CheckSponsorSatisfaction();
+		Assert.Equal(after, SecurePlayerPrefs.GetFloat("Satisfaction"));
 	}
 
 	[Fact]
