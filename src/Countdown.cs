@@ -38,8 +38,8 @@ public class Countdown : MonoBehaviour {
             }
 
             // Example: 7384 s gives 2 h, 3 m, 4 s, shown as "2 h".
-            int hours = Mathf.FloorToInt(totalSeconds / (float)(3600f));
-            int minutes = Mathf.FloorToInt((totalSeconds - (hours * 3600)) / (float)(60f));
+            int hours = Mathf.FloorToInt(totalSeconds / 3600f);
+            int minutes = Mathf.FloorToInt((totalSeconds - (hours * 3600)) / 60f);
             int seconds = Mathf.FloorToInt(totalSeconds - (hours * 3600) - (minutes * 60));
 
             if (hours >= 1)

@@ -949,7 +949,7 @@ public class GameHandler : MonoBehaviour
         for (int i = 1; i <= 15; i++)
         {
             Vector3 position = new Vector3(0, -0.45f, zPos + i * 14.5f);
-            GameObject go = Instantiate(pointGO, position, Quaternion.identity) as GameObject;
+            GameObject go = Instantiate(pointGO, position, Quaternion.identity);
             go.transform.parent = GameObject.Find("_Points").transform;
 
             float value = i * 10;
@@ -2598,7 +2598,7 @@ public class GameHandler : MonoBehaviour
                 {
                     JSONObject dataObj = val.Obj;
 
-                    GameObject newListItem = Instantiate(highscoreListItem) as GameObject;
+                    GameObject newListItem = Instantiate(highscoreListItem);
                     newListItem.transform.SetParent(highscoreListContent.transform, false);
                     newListItem.transform.localScale = new Vector3(1, 1, 1);
 
@@ -2739,7 +2739,7 @@ public class GameHandler : MonoBehaviour
             {
                 JSONObject dataObj = val.Obj;
 
-                GameObject newListItem = Instantiate(screenHSListItem) as GameObject;
+                GameObject newListItem = Instantiate(screenHSListItem);
                 newListItem.transform.SetParent(screenHSListContent.transform, false);
                 newListItem.transform.localScale = new Vector3(1, 1, 1);
                 newListItem.transform.localPosition = new Vector3(1, 1, 3);
@@ -2801,7 +2801,7 @@ public class GameHandler : MonoBehaviour
 
             if (flag == null)
             {
-                    GameObject topFlagNational = Instantiate(resultFlagPrefabNational, LengthToPos(topScoreNational.Length), Quaternion.identity) as GameObject;
+                    GameObject topFlagNational = Instantiate(resultFlagPrefabNational, LengthToPos(topScoreNational.Length), Quaternion.identity);
                     topFlagNational.name = "FlagNationalTop";
             }
             else
@@ -2832,7 +2832,7 @@ public class GameHandler : MonoBehaviour
 
             if (flag == null)
             {
-                    GameObject topFlagGlobal = Instantiate(resultFlagPrefabGlobal, LengthToPos(topScoreGlobal.Length), Quaternion.identity) as GameObject;
+                    GameObject topFlagGlobal = Instantiate(resultFlagPrefabGlobal, LengthToPos(topScoreGlobal.Length), Quaternion.identity);
                     topFlagGlobal.name = "FlagGlobalTop";
             }
             else
@@ -3151,7 +3151,7 @@ public class GameHandler : MonoBehaviour
 
             if (match == null)
             {
-                GameObject newLeague = Instantiate(leagueListItem) as GameObject;
+                GameObject newLeague = Instantiate(leagueListItem);
                 newLeague.transform.SetParent(leagueListContent.transform, false);
                 newLeague.transform.localScale = new Vector3(1, 1, 1);
                 newLeague.transform.localPosition = new Vector3(1, 1, 3);

@@ -49,9 +49,9 @@ public class GooglePlayGamesManager : MonoBehaviour {
 
         PlayGamesPlatform.Nearby.StartAdvertising("Awesome Game Host", list, TimeSpan.FromSeconds(0.0), 
         
-        (Action<AdvertisingResult>) (result => Debug.Log((object) ("OnAdvertisingResult: " + (object) result))), 
+        result => Debug.Log("OnAdvertisingResult: " + result), 
         
-        (Action<ConnectionRequest>) (request => Debug.Log((object) ("Received connection request: " + request.RemoteEndpoint.DeviceId + " " + request.RemoteEndpoint.EndpointId + " " + request.RemoteEndpoint.Name))));
+        request => Debug.Log("Received connection request: " + request.RemoteEndpoint.DeviceId + " " + request.RemoteEndpoint.EndpointId + " " + request.RemoteEndpoint.Name));
     }
     
     public void StartDiscovery()
@@ -71,19 +71,19 @@ public class GooglePlayGamesManager : MonoBehaviour {
     
     public void SignIn()
     {
-        Social.localUser.Authenticate((System.Action<bool>)((bool success) => {
+        Social.localUser.Authenticate(success => {
             if (success)
             {
                 GameHandler.instance.CheckGooglePlayConnection();
-                string playerName = ((IUserProfile)Social.localUser).userName;
+                string playerName = Social.localUser.userName;
                 GameHandler.instance.UpdatePlayerName(playerName);
                 string playerEmail = string.Empty;
-                if(((IUserProfile)Social.localUser).id != string.Empty)
+                if(Social.localUser.id != string.Empty)
                 {
                     GameHandler.instance.SavePlayer(Social.localUser, playerEmail);
                 }
             }
-        }));
+        });
     }
     
     public void SignOut()
