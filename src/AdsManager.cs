@@ -58,8 +58,7 @@ public class AdsManager : MonoBehaviour
 		long ticks = DateTime.Now.Date.Ticks;
 		string lastAd = SecurePlayerPrefs.GetString("LastInterstitial", "0");
 
-		TimeSpan difference = new TimeSpan();
-		difference = TimeSpan.FromTicks(ticks - long.Parse(lastAd));
+		TimeSpan difference = TimeSpan.FromTicks(ticks - long.Parse(lastAd));
 
 		if(difference.TotalDays >= 1)
 		{
@@ -276,8 +275,7 @@ public class AdsManager : MonoBehaviour
 	{
 		try
 		{
-			string unitId;
-			unitId = Constants.bannerAdId;
+			string unitId = Constants.bannerAdId;
 
 			if(newRequest || bannerView == null)
 			{

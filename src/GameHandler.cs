@@ -1072,8 +1072,7 @@ public class GameHandler : MonoBehaviour
         string check_daily = SecurePlayerPrefs.GetString("Daily", DateTime.Now.Date.AddDays(-1).Ticks.ToString());
         long lastDaily = long.Parse(check_daily);
         long nextDaily = DateTime.Now.Date.Ticks;
-        TimeSpan ts = new TimeSpan();
-        ts = TimeSpan.FromTicks(nextDaily - lastDaily);
+        TimeSpan ts = TimeSpan.FromTicks(nextDaily - lastDaily);
 
         if (ts.TotalDays >= 1)
         {
@@ -1519,8 +1518,7 @@ public class GameHandler : MonoBehaviour
         string lastThrowTicks = SecurePlayerPrefs.GetString("LastThrowTicks", DateTime.Now.Date.AddDays(-5).Ticks.ToString());
         long lastThrow = long.Parse(lastThrowTicks);
         long nextDay = DateTime.Now.Date.Ticks;
-        TimeSpan ts = new TimeSpan();
-        ts = TimeSpan.FromTicks(nextDay - lastThrow);
+        TimeSpan ts = TimeSpan.FromTicks(nextDay - lastThrow);
 
         if (ts.TotalDays >= 1 && distance > 0)
         {
@@ -1533,7 +1531,7 @@ public class GameHandler : MonoBehaviour
         float satisfaction = (distance * 0.005f);
         currentSatisfaction += satisfaction;
 
-        int expAmount = (int)((distance * 1f));
+        int expAmount = (int)(distance * 1f);
         totalExperience += expAmount;
         LevelExperience.Value += expAmount;
 
@@ -1765,11 +1763,7 @@ public class GameHandler : MonoBehaviour
 
     private float PosToLength(Vector3 pos)
     {
-        float length = 0f;
-
-        length = Vector3.Distance(pos, throwMark.transform.position) / 1.45f;
-
-        return length;
+        return Vector3.Distance(pos, throwMark.transform.position) / 1.45f;
     }
 
     private Vector3 LengthToPos(float length)
@@ -2859,9 +2853,7 @@ public class GameHandler : MonoBehaviour
 
     private IEnumerator GetTopScoresNational()
     {
-        string url = string.Empty;
-        
-        url = "http://ixrovik.example/unity3d/javelin/api/highscores.php?today&top=3&country=" + (WWW.EscapeURL(SecurePlayerPrefs.GetString("Country", string.Empty)));
+        string url = "http://ixrovik.example/unity3d/javelin/api/highscores.php?today&top=3&country=" + WWW.EscapeURL(SecurePlayerPrefs.GetString("Country", string.Empty));
         
         WWW www = new WWW(url);
         
@@ -2909,9 +2901,7 @@ public class GameHandler : MonoBehaviour
             Destroy(child.gameObject);
         }
 
-        string url = string.Empty;
-
-        url = "http://ixrovik.example/unity3d/javelin/api/highscores.php?today&top=3";
+        string url = "http://ixrovik.example/unity3d/javelin/api/highscores.php?today&top=3";
 
         WWW www = new WWW(url);
         yield return www;
@@ -3087,14 +3077,12 @@ public class GameHandler : MonoBehaviour
 
                     string deviceId = SystemInfo.deviceUniqueIdentifier;
 
-                    leagueList = new List<GameHandler.League>();
+                    leagueList = new List<League>();
 
                     for (int i = 0; i < obj.Length; i++)
                     {
                         JSONValue val = obj[i];
-                        JSONObject dataObj = new JSONObject();
-
-                        dataObj = val.Obj;
+                        JSONObject dataObj = val.Obj;
 
                         League newLeague = new League();
 
