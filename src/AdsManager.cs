@@ -259,7 +259,7 @@ public class AdsManager : MonoBehaviour
 
 	private void RequestRewardBasedVideo()
 	{
-		string adUnitId = "YOUR_BANNER_AD_UNIT_ID";
+		string adUnitId = Constants.bannerAdId;
 
 		RewardBasedVideoAd rewardBasedVideo = RewardBasedVideoAd.Instance;
 

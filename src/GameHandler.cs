@@ -464,7 +464,7 @@ public class GameHandler : MonoBehaviour
             go.transform.FindChild("Image").GetComponent<Image>().sprite = sprite;
             go.transform.FindChild("Text").GetComponent<Text>().text = sprite.name;
             go.transform.SetParent(countryContent.transform, false);
-            go.transform.localScale = new Vector3(1, 1, 1);
+            go.transform.localScale = Vector3.one;
 
             go.GetComponent<Button>().onClick.AddListener(() =>
             {
@@ -2594,7 +2594,7 @@ public class GameHandler : MonoBehaviour
 
                     GameObject newListItem = Instantiate(highscoreListItem);
                     newListItem.transform.SetParent(highscoreListContent.transform, false);
-                    newListItem.transform.localScale = new Vector3(1, 1, 1);
+                    newListItem.transform.localScale = Vector3.one;
 
                     newListItem.transform.FindChild("Rank").GetComponent<Text>().text = "#" + dataObj.GetString("rank");
 
@@ -2735,7 +2735,7 @@ public class GameHandler : MonoBehaviour
 
                 GameObject newListItem = Instantiate(screenHSListItem);
                 newListItem.transform.SetParent(screenHSListContent.transform, false);
-                newListItem.transform.localScale = new Vector3(1, 1, 1);
+                newListItem.transform.localScale = Vector3.one;
                 newListItem.transform.localPosition = new Vector3(1, 1, 3);
 
                 newListItem.transform.FindChild("Rank").GetComponent<Text>().text = "#" + dataObj.GetString("rank");
@@ -2923,7 +2923,7 @@ public class GameHandler : MonoBehaviour
 
     IEnumerator GetHighscores(string resolution)
     {
-        loader.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        loader.transform.localRotation = Quaternion.identity;
         loader.SetActive(true);
         previousResolution = resolution;
         noResultsText.SetActive(false);
@@ -3141,7 +3141,7 @@ public class GameHandler : MonoBehaviour
             {
                 GameObject newLeague = Instantiate(leagueListItem);
                 newLeague.transform.SetParent(leagueListContent.transform, false);
-                newLeague.transform.localScale = new Vector3(1, 1, 1);
+                newLeague.transform.localScale = Vector3.one;
                 newLeague.transform.localPosition = new Vector3(1, 1, 3);
                 newLeague.GetComponent<LeagueItem>().NameText.text = league.Name;
                 newLeague.GetComponent<LeagueItem>().PlayersText.text = string.Format(LeanLocalization.GetTranslationText("TextPlayers"), league.Players.ToString());
@@ -3693,7 +3693,7 @@ public class GameHandler : MonoBehaviour
 
     public void OpenOfferWindow()
     {
-        UnityEngine.Purchasing.ProductMetadata meta = Purchaser.instance.GetProductMetadata("jm_remove_ads");
+        UnityEngine.Purchasing.ProductMetadata meta = Purchaser.instance.GetProductMetadata(Purchaser.productRemoveAds);
 
         if (meta != null)
         {

@@ -47,7 +47,7 @@ public class GooglePlayGamesManager : MonoBehaviour {
         var list = new System.Collections.Generic.List<string>();
         list.Add(PlayGamesPlatform.Nearby.GetAppBundleId());
 
-        PlayGamesPlatform.Nearby.StartAdvertising("Awesome Game Host", list, TimeSpan.FromSeconds(0.0), 
+        PlayGamesPlatform.Nearby.StartAdvertising("Awesome Game Host", list, TimeSpan.Zero, 
         
         result => Debug.Log("OnAdvertisingResult: " + result), 
         
