@@ -1673,10 +1673,10 @@ public class GameHandler : MonoBehaviour
             powerLeft = 0f;
         }
 
-        float karvaPower = maxPower / fullRangeHitMark; // out of full range percentage amount
+        float powerPerUnit = maxPower / fullRangeHitMark; // out of full range percentage amount
 
         power += defaultPower; // add default power for early throws
-        power += powerLeft * karvaPower;
+        power += powerLeft * powerPerUnit;
 
         if (HotRodActive)
         {
@@ -3570,11 +3570,11 @@ public class GameHandler : MonoBehaviour
 
         if (step > 0)
         {
-            EMOpenCloseMotion openCloseMotion1 = tutorialSteps[step - 1].GetComponent<EMOpenCloseMotion>();
+            EMOpenCloseMotion previousStepMotion = tutorialSteps[step - 1].GetComponent<EMOpenCloseMotion>();
 
-            if (openCloseMotion1 != null)
+            if (previousStepMotion != null)
             {
-                EMMotionManager.Close(openCloseMotion1.motionName);
+                EMMotionManager.Close(previousStepMotion.motionName);
             }
             else
             {
@@ -3584,11 +3584,11 @@ public class GameHandler : MonoBehaviour
 
         if (step <= tutorialSteps.Count - 1)
         {
-            EMOpenCloseMotion openCloseMotion2 = tutorialSteps[step].GetComponent<EMOpenCloseMotion>();
+            EMOpenCloseMotion currentStepMotion = tutorialSteps[step].GetComponent<EMOpenCloseMotion>();
 
-            if (openCloseMotion2 != null)
+            if (currentStepMotion != null)
             {
-                EMMotionManager.Close(openCloseMotion2.motionName);
+                EMMotionManager.Close(currentStepMotion.motionName);
             }
             else
             {
@@ -3642,11 +3642,11 @@ public class GameHandler : MonoBehaviour
 
         if (step > 0)
         {
-            EMOpenCloseMotion openCloseMotion1 = tutorialSteps[step - 1].GetComponent<EMOpenCloseMotion>();
+            EMOpenCloseMotion previousStepMotion = tutorialSteps[step - 1].GetComponent<EMOpenCloseMotion>();
 
-            if (openCloseMotion1 != null)
+            if (previousStepMotion != null)
             {
-                EMMotionManager.Close(openCloseMotion1.motionName);
+                EMMotionManager.Close(previousStepMotion.motionName);
             }
             else
             {
@@ -3667,11 +3667,11 @@ public class GameHandler : MonoBehaviour
 
             tutorialSteps[step].transform.SetAsLastSibling();
 
-            EMOpenCloseMotion openCloseMotion2 = tutorialSteps[step].GetComponent<EMOpenCloseMotion>();
+            EMOpenCloseMotion currentStepMotion = tutorialSteps[step].GetComponent<EMOpenCloseMotion>();
 
-            if (openCloseMotion2 != null)
+            if (currentStepMotion != null)
             {
-                EMMotionManager.Open(openCloseMotion2.motionName);
+                EMMotionManager.Open(currentStepMotion.motionName);
             }
             else
             {

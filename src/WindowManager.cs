@@ -241,7 +241,7 @@ public class WindowManager : MonoBehaviour {
 	/// <summary>
 	/// Adapts the motion event's string argument to the parameterless ShowDim.
 	/// </summary>
-	void ShowDim (string arg0)
+	void ShowDim (string motionName)
 	{
 		ShowDim ();
 	}
@@ -332,7 +332,7 @@ public class WindowManager : MonoBehaviour {
 		}
     }
 
-	void HideDim (string arg0)
+	void HideDim (string motionName)
 	{
 		HideDim();
 	}
