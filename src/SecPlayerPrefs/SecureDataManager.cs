@@ -50,10 +50,9 @@ namespace SecPlayerPrefs{
 			string serializedObject = null;
 
 			var memoryStream = new MemoryStream ();
-			var xs = new XmlSerializer ((typeof(T)));
+			var xs = new XmlSerializer (typeof(T));
 			var xmlTextWriter = new XmlTextWriter (memoryStream, System.Text.Encoding.UTF8);
 			xs.Serialize (xmlTextWriter, pObject);
-			memoryStream = (MemoryStream)xmlTextWriter.BaseStream;
 			serializedObject = UTF8ByteArrayToString (memoryStream.ToArray ());
 
 			return serializedObject;
@@ -63,7 +62,6 @@ namespace SecPlayerPrefs{
 		{
 			var xs = new System.Xml.Serialization.XmlSerializer (typeof(T));
 			var memoryStream = new MemoryStream (StringToUTF8ByteArray (pXmlizedString));
-			var xmlTextWriter = new XmlTextWriter (memoryStream, System.Text.Encoding.UTF8);
 			// Prohibits DTDs and sets no resolver, so external entities and DTD references are
 			// never fetched while reading.
 			var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
