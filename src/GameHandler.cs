@@ -2142,8 +2142,8 @@ public class GameHandler : MonoBehaviour
 
             if (lastRating > nextRemind.Ticks)
             {
-                // A date still ahead (a first start, rated or never ask) holds the reminder.
-                nextRating = 0;
+                // A stored date still ahead (rated or never ask) holds the reminder; a first start counts from its default.
+                nextRating = SecurePlayerPrefs.HasKey("RatingTicks") ? 0 : lastRating - nextRemind.Ticks;
             }
             else
             {

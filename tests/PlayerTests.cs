@@ -123,6 +123,11 @@ public class PlayerTests : GameTest
 	{
 		GameHandler gh = StartReturning();
 		long today = DateTime.Now.Date.Ticks;
+		SecurePlayerPrefs.DeleteKey("RatingTicks");
+		gh.CheckForRateWindow();
+		Assert.Equal(new[] { "Rate" }, OpenWindows());
+		Assert.Equal(today.ToString(), SecurePlayerPrefs.GetString("RatingTicks"));
+		gh.CloseRateWindow();
 		SecurePlayerPrefs.SetString("RatingTicks", DateTime.Now.Date.AddDays(-3).Ticks.ToString());
 		gh.CheckForRateWindow();
 		Assert.Equal(new[] { "Rate" }, OpenWindows());
